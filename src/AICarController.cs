@@ -1,12 +1,15 @@
 using UnityEngine;
 
-public partial class AICarController: MonoBehaviour
+public partial class AICarController: CarController
 {
     // AI parameters
     public float brakingDistance = 6.0f;                // Distance to check to detect upcoming hazards (AI)
     public float spacingDistance = 1.0f;                // Distance to keep between side-of-car and walls (AI)
     public float cornerDistance = 9.0f;                 // Distance to check for impending corners (AI)
     public float waypointProximity = 25.0f;             // Distance to waypoints before moving to next (AI)
+    public float sideOffset = 1.0f;                     // Distance from centre to where the side rays start (AI)
+    public float forwardOffset = 2.0f;                  // Distance from centre to where the corner rays start (AI)
+    public Transform[] waypoints;                       // The route, in order (AI)
     /// <summary>
     /// Must stay a valid index into waypoints, since FixedUpdate reads it every physics step.
     /// </summary>
@@ -14,8 +17,28 @@ public partial class AICarController: MonoBehaviour
 
     void FixedUpdate()
     {
-        // Set the currenty waypoint to position in worldspace
-        Vector3 targetPosition = transform.InverseTransformDirection(new Vector3(waypoints[currentWaypoint].position.x, transform.position.y, waypoints[currentWaypoint].position.z));
+        // Set the current waypoint to its position as seen from the car (AI)
+        Vector3 targetPosition = transform.InverseTransformPoint(new Vector3(waypoints[currentWaypoint].position.x, transform.position.y, waypoints[currentWaypoint].position.z));
+
+        // Steer toward the waypoint, away from walls and impending corners (AI)
+        float steer = (targetPosition.x / targetPosition.magnitude + CheckSpacing() + CheckOnComing()) * maxTurnAngle;
+        wheelFL.steerAngle = steer;
+        wheelFR.steerAngle = steer;
+
+        // Test environment straight ahead: brake for a hazard, else drive (AI)
+        RaycastHit hitInfo;                     // Obtains raycast information (AI)
+        Debug.DrawRay(transform.position, transform.forward * brakingDistance);
+        bool hazard = Physics.Raycast(transform.position, transform.forward, out hitInfo, brakingDistance);
+        wheelRL.motorTorque = hazard ? 0 : maxTorque;
+        wheelRR.motorTorque = hazard ? 0 : maxTorque;
+        wheelRL.brakeTorque = hazard ? maxBrakeTorque : 0;
+        wheelRR.brakeTorque = hazard ? maxBrakeTorque : 0;
+
+        // Move on to the next waypoint when close, back to the first after the last (AI)
+        if (targetPosition.magnitude < waypointProximity)
+        {
+            currentWaypoint = (currentWaypoint + 1) % waypoints.Length;
+        }
     }
 
     /// <summary>

@@ -24,6 +24,10 @@ public partial class CarController: MonoBehaviour
     // Rigidbodies for wheels
     protected Rigidbody wheelFLrb, wheelFRrb, wheelRLrb, wheelRRrb;
 
+    // Wheel colliders and the wheel models they turn, set in the inspector (Car)
+    public WheelCollider wheelFL, wheelFR, wheelRL, wheelRR;
+    public Transform wheelFLTransform, wheelFRTransform, wheelRLTransform, wheelRRTransform;
+
     // Car specific settings
     protected bool applyHandbrake = false;                  // Flag for if handbrake was applied (Manual Car)
     private float currentSpeed, gearSpread;                 // Current vehicle speed, spread of speed throughout gears (Car)
