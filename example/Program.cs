@@ -21,6 +21,8 @@ public static class Program
         Print("No input past top speed", car);
         Step(car, 0, 0, true, 300, new Vector3(0, 0, 20));
         Print("Handbrake at speed", car);
+        Step(car, 0, 0, false, 300, new Vector3(0, 0, 20));
+        Print("Handbrake released at speed", car);
         Step(car, 0, 0, true, 0, new Vector3(0, 0, 0.5f));
         Print("Handbrake at rest", car);
 

@@ -50,10 +50,10 @@ public partial class CarController: MonoBehaviour
     {
         // Animate wheels when moving (Graphics)
         float angle = Time.deltaTime * 360f;
-        wheelFLTransform.Rotate(wheelFL.rpm / angle, 0, 0);
-        wheelFRTransform.Rotate(wheelFR.rpm / angle, 0, 0);
-        wheelRLTransform.Rotate(wheelRL.rpm / angle, 0, 0);
-        wheelRRTransform.Rotate(wheelRR.rpm / angle, 0, 0);
+        wheelFLTransform.Rotate(wheelFL.rpm / 60 * angle, 0, 0);
+        wheelFRTransform.Rotate(wheelFR.rpm / 60 * angle, 0, 0);
+        wheelRLTransform.Rotate(wheelRL.rpm / 60 * angle, 0, 0);
+        wheelRRTransform.Rotate(wheelRR.rpm / 60 * angle, 0, 0);
 
         // Rotations for steering turning wheels (Graphics)
         wheelFLTransform.localEulerAngles = new Vector3(wheelFLTransform.localEulerAngles.x, wheelFL.steerAngle - wheelFLTransform.localEulerAngles.z, wheelFLTransform.localEulerAngles.z);
@@ -129,6 +129,12 @@ public partial class CarController: MonoBehaviour
                 wheelRR.brakeTorque = 0;
                 SetSlipValues(1.0f, 1.0f);
             }
+        }
+        else if (applyHandbrake)
+        {
+            // Handbrake released while moving: rear friction back to default (Handling)
+            applyHandbrake = false;
+            SetSlipValues(1.0f, 1.0f);
         }
     }
 

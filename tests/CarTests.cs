@@ -52,6 +52,11 @@ public class CarTests
         Assert.Equal(0.08f, car.wheelRR.sidewaysFriction.stiffness);
         Assert.Equal(1, car.wheelFL.forwardFriction.stiffness);
 
+        Program.Step(car, 0, 0, false, 0, new Vector3(0, 0, 20));
+        Assert.Equal(1, car.wheelRL.forwardFriction.stiffness);
+        Assert.Equal(1, car.wheelRR.sidewaysFriction.stiffness);
+
+        Program.Step(car, 0, 0, true, 0, new Vector3(0, 0, 20));
         Program.Step(car, 0, 0, true, 0, new Vector3(0, 0, 0.5f));
         Assert.Equal(0, car.wheelRL.brakeTorque);
         Assert.Equal(1, car.wheelRL.forwardFriction.stiffness);
